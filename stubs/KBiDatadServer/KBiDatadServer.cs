@@ -84,6 +84,11 @@ namespace KBiDatadServer
             return string.Join("\n", filas.Select(f => string.Join("|", f.ItemArray)));
         }
 
+        static DataRow Fila(DataTable tabla, object clave)
+        {
+            return tabla.Rows.Find(Convert.ChangeType(clave, tabla.Columns[0].DataType));
+        }
+
         static DataRow[] Filtrar(DataTable tabla, object filtro)
         {
             return tabla.Select(filtro == null ? "" : filtro.ToString());
@@ -102,7 +107,7 @@ namespace KBiDatadServer
                 {
                     if (campos.Length != tabla.Columns.Count)
                         throw new ArgumentException("Número de campos errado");
-                    DataRow fila = tabla.Rows.Find(Convert.ChangeType(campos[0], tabla.Columns[0].DataType));
+                    DataRow fila = Fila(tabla, campos[0]);
                     if (fila == null)
                         tabla.Rows.Add(campos);
                     else
@@ -119,10 +124,10 @@ namespace KBiDatadServer
 
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object[] Params, ref object OwnerData)
         {
-            IEnumerable<DataRow> filas = Filtrar(Proveedor(ProviderName), CommandText);
+            DataRow[] filas = Filtrar(Proveedor(ProviderName), CommandText);
             if (Count >= 0)
-                filas = filas.Take(Count);
-            RecsOut = filas.Count();
+                filas = filas.Take(Count).ToArray();
+            RecsOut = filas.Length;
             return Paquete(filas);
         }
 
@@ -144,8 +149,7 @@ namespace KBiDatadServer
 
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
         {
-            DataTable tabla = Proveedor(ProviderName);
-            DataRow fila = tabla.Rows.Find(Convert.ChangeType(Row, tabla.Columns[0].DataType));
+            DataRow fila = Fila(Proveedor(ProviderName), Row);
             return fila == null ? "" : Paquete(new[] { fila });
         }
 
@@ -161,7 +165,7 @@ namespace KBiDatadServer
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            DataRow fila = datos.Tables["USUARIOS"].Rows.Find(pDataIN[0]);
+            DataRow fila = Fila(datos.Tables["USUARIOS"], pDataIN[0]);
             if (fila == null || !Equals(fila["CLAVE"], pDataIN[1]))
             {
                 pDataOUT = new object[0];
@@ -190,7 +194,7 @@ namespace KBiDatadServer
 
         public void ActualizarSalidas(string pStCodProg)
         {
-            DataRow fila = Proveedor("PROGRAMAS").Rows.Find(pStCodProg);
+            DataRow fila = Fila(Proveedor("PROGRAMAS"), pStCodProg);
             if (fila == null)
                 throw new FaultException("Programa desconocido: " + pStCodProg);
             fila["SALIDAS"] = (int)fila["SALIDAS"] + 1;
@@ -199,7 +203,7 @@ namespace KBiDatadServer
         public void BuscarPathProgramaArreglo(object[] pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object[] pDataOUT)
         {
             DataTable tabla = Proveedor("PROGRAMAS");
-            pDataOUT = pArrPrograma.Select(p => tabla.Rows.Find(p))
+            pDataOUT = pArrPrograma.Select(p => Fila(tabla, p))
                 .Select(f => (object)(f == null ? "" : f["PATH_PROG"] + " " + pStParams)).ToArray();
         }
 
