@@ -8,13 +8,14 @@ using Xunit;
 public class ServidorFixture : IDisposable
 {
     public const string Direccion = "localhost:8531";
+    const string Url = "net.tcp://" + Direccion + "/KBiDatadWCF";
 
-    public ServiceHost Host = KBiDatadServicio.Abrir("net.tcp://" + Direccion + "/KBiDatadWCF");
+    public ServiceHost Host = KBiDatadServicio.Abrir(Url);
 
     public void Reiniciar()
     {
         Host.Abort();
-        Host = KBiDatadServicio.Abrir("net.tcp://" + Direccion + "/KBiDatadWCF");
+        Host = KBiDatadServicio.Abrir(Url);
     }
 
     public void Dispose()
