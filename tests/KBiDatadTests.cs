@@ -123,7 +123,7 @@ public class KBiDatadTests : IClassFixture<ServidorFixture>
             Assert.Equal(new object[] { "C:\\Kactus\\Nomina.exe -e", "" }, datos);
             int antes = int.Parse(((string)kbi.AS_RowRequest("PROGRAMAS", "PERSONAL", 0, ref ownerData)).Split('|')[2]);
             kbi.ActualizarSalidas("PERSONAL");
-            Assert.Equal("C:\\Kactus\\Personal.exe|" + (antes + 1), ((string)kbi.AS_RowRequest("PROGRAMAS", "PERSONAL", 0, ref ownerData)).Split(new[] { '|' }, 2)[1]);
+            Assert.Equal("PERSONAL|C:\\Kactus\\Personal.exe|" + (antes + 1), kbi.AS_RowRequest("PROGRAMAS", "PERSONAL", 0, ref ownerData));
         }
     }
 
