@@ -1,8 +1,7 @@
 using System;
+using System.Runtime.InteropServices;
 using System.ServiceModel;
-using System.ServiceModel.Description;
 using KactusDiscovery;
-using Microsoft.Win32;
 
 
 namespace KBiDatadBD
@@ -11,12 +10,6 @@ namespace KBiDatadBD
 
     #region APPServer
 
-    using System;
-    using System.Runtime.InteropServices;
-    using System.ServiceModel;
-    using System.ServiceModel.Description;
-    using KactusDiscovery;
-    
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.AutoDual)]
     [Guid("8580DDB5-46E9-4E57-879B-B82F64EA21EC")]
