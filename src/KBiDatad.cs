@@ -104,7 +104,7 @@ namespace KBiDatadBD
 
             try
             {
-                dynamic ret = com.AS_GetRecords(ProviderName, Count, out   RecsOut, Options, CommandText, ref params_array, ref OwnerData);
+                object ret = com.AS_GetRecords(ProviderName, Count, out   RecsOut, Options, CommandText, ref params_array, ref OwnerData);
                 Params = "";
                 return ret;
             }
@@ -115,14 +115,14 @@ namespace KBiDatadBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                dynamic ret = com.AS_GetRecords(ProviderName, Count, out   RecsOut, Options, CommandText, ref   params_array, ref OwnerData);
+                object ret = com.AS_GetRecords(ProviderName, Count, out   RecsOut, Options, CommandText, ref   params_array, ref OwnerData);
                 Params = "";
                 return ret;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                dynamic ret = com.AS_GetRecords(ProviderName, Count, out   RecsOut, Options, CommandText, ref   params_array, ref OwnerData);
+                object ret = com.AS_GetRecords(ProviderName, Count, out   RecsOut, Options, CommandText, ref   params_array, ref OwnerData);
                 Params = "";
                 return ret;
             }
