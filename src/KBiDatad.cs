@@ -409,13 +409,13 @@ namespace KBiDatadBD
         {
             try
             {
-                object[] pArrPrograma1 = (object[])pArrPrograma;
+                object[] o_arr_programa = (object[])pArrPrograma;
                
-                object[] pDataOUT1;
+                object[] o_data_out;
 
-                com.BuscarPathProgramaArreglo(pArrPrograma1, pStParams, pStTipUsua, pStCodUsua,out pDataOUT1);
+                com.BuscarPathProgramaArreglo(o_arr_programa, pStParams, pStTipUsua, pStCodUsua,out o_data_out);
                 
-                pDataOUT = pDataOUT1;
+                pDataOUT = o_data_out;
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -438,9 +438,9 @@ namespace KBiDatadBD
         {
             try
             {
-                object[] g_data1 = (object[])pDataIN;
+                object[] o_data_in = (object[])pDataIN;
 
-                int ret = com.GenerarRMT(g_data1);
+                int ret = com.GenerarRMT(o_data_in);
 
                 return ret;
             }
@@ -465,9 +465,9 @@ namespace KBiDatadBD
         {
             try
             {
-                object[] g_data1 = (object[])pDataIN;
+                object[] o_data_in = (object[])pDataIN;
 
-                com.AsignaEmpresa(g_data1);
+                com.AsignaEmpresa(o_data_in);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -491,14 +491,14 @@ namespace KBiDatadBD
             try
             {
 
-                object[] g_data1 = (object[])pDataIN;
+                object[] o_data_in = (object[])pDataIN;
 
-                object[] g_data2_tmp;
+                object[] o_data_out;
 
-                int ret = com.EjecutarSQL(g_data1, out g_data2_tmp, out pStError);
+                int ret = com.EjecutarSQL(o_data_in, out o_data_out, out pStError);
 
 
-                pDataOUT = g_data2_tmp;
+                pDataOUT = o_data_out;
 
                 return ret;
             }
@@ -509,14 +509,14 @@ namespace KBiDatadBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object[] g_data1 = (object[])pDataIN;
+                object[] o_data_in = (object[])pDataIN;
 
-                object[] g_data2_tmp;
+                object[] o_data_out;
 
-                int ret = com.EjecutarSQL(g_data1, out g_data2_tmp, out pStError);
+                int ret = com.EjecutarSQL(o_data_in, out o_data_out, out pStError);
 
 
-                pDataOUT = g_data2_tmp;
+                pDataOUT = o_data_out;
 
                 return ret;
 
@@ -524,14 +524,14 @@ namespace KBiDatadBD
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                object[] g_data1 = (object[])pDataIN;
+                object[] o_data_in = (object[])pDataIN;
 
-                object[] g_data2_tmp;
+                object[] o_data_out;
 
-                int ret = com.EjecutarSQL(g_data1, out g_data2_tmp, out pStError);
+                int ret = com.EjecutarSQL(o_data_in, out o_data_out, out pStError);
 
 
-                pDataOUT = g_data2_tmp;
+                pDataOUT = o_data_out;
 
                 return ret;
 
@@ -545,13 +545,13 @@ namespace KBiDatadBD
         {
             try
             {
-                object[] g_data_in = (object[])pDataIn;
+                object[] o_data_in = (object[])pDataIn;
 
-                object[] g_data_out_tmp;
+                object[] o_data_out;
 
-                int ret = com.Localiza(g_data_in, out g_data_out_tmp, out pStError, FunctionName);
+                int ret = com.Localiza(o_data_in, out o_data_out, out pStError, FunctionName);
 
-                pDataOut = g_data_out_tmp;
+                pDataOut = o_data_out;
 
                 return ret;
             }
