@@ -440,9 +440,7 @@ namespace KBiDatadBD
             {
                 object[] o_data_in = (object[])pDataIN;
 
-                int ret = com.GenerarRMT(o_data_in);
-
-                return ret;
+                return com.GenerarRMT(o_data_in);
             }
             catch (System.ServiceModel.FaultException ex)
             {
