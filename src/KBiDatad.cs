@@ -23,8 +23,8 @@ namespace KBiDatadBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_servidor;
+        string g_servicio;
 
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
     
@@ -33,18 +33,18 @@ namespace KBiDatadBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_servicio);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string servicio)
         {
 
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = servidor;
+            g_servicio = servicio;
 
-            com = (new ServiceWrapper<ServiceReference.IKBiDatadWCF>(valueA, valueB)).Channel;
+            com = (new ServiceWrapper<ServiceReference.IKBiDatadWCF>(servidor, servicio)).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -599,7 +599,7 @@ namespace KBiDatadBD
     [Guid("3754B6EA-6132-42D9-BF77-53C9BE103ACD")]
     public interface IKBiDatad
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string servicio);
 
         int ProgramLogin(
             object p_data_in,

@@ -6,11 +6,11 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        /// <param name="valueA">Servidor de aplicaciones como host:puerto</param>
-        /// <param name="valueB">Nombre del servicio en ese servidor</param>
-        public ServiceWrapper(string valueA, string valueB)
+        /// <param name="servidor">Servidor de aplicaciones como host:puerto</param>
+        /// <param name="servicio">Nombre del servicio en ese servidor</param>
+        public ServiceWrapper(string servidor, string servicio)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(), new EndpointAddress("net.tcp://" + servidor + "/" + servicio));
             Channel = factory.CreateChannel();
         }
     }
